@@ -12,6 +12,9 @@ namespace WebApplication1
         //异步请求是否完成
         private bool _isComplete = false;
 
+        //异步请求的状态对象，宿主用它结束异步请求
+        private object _asyncState;
+
         //异步请求处理的数据对象
         public Member Sender { get; private set; }
 
@@ -21,10 +24,11 @@ namespace WebApplication1
         //异步请求发送的消息体内容
         public String Content { get; set; }
 
-        public MessageAsyncResult(HttpContext context, AsyncCallback asyncCallback)
+        public MessageAsyncResult(HttpContext context, AsyncCallback asyncCallback, object extraData)
         {
             this.HttpContext = context;
             this._asyncCallback = asyncCallback;
+            this._asyncState = extraData;
         }
 
         //绑定处理的数据内容 消息体内容和异步请求完成状态
@@ -43,7 +47,7 @@ namespace WebApplication1
 
         public object AsyncState
         {
-            get { return null; }
+            get { return _asyncState; }
         }
 
         public System.Threading.WaitHandle AsyncWaitHandle

@@ -10,7 +10,7 @@ namespace WebApplication1
         {
             //在这里制造了一个 延迟返回 
             //保存异步请求到MessageAsyncResult
-            MessageAsyncResult m = new MessageAsyncResult(context, cb);
+            MessageAsyncResult m = new MessageAsyncResult(context, cb, extraData);
             //如果reciverid为空，说明异步请求是在做聊天窗口初始化   为异步回应添加sender id
             if (string.IsNullOrEmpty(context.Request.Params["receiverId"]))
             {

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Web;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace WebApplication1
+{
+    public class SendHandlerTests
+    {
+        //像宿主一样调用 SendHandler：把处理程序作为 extraData 交出，回调里由 AsyncState 结束请求
+        private static StringWriter Begin(string query)
+        {
+            StringWriter writer = new StringWriter();
+            HttpContext context = new HttpContext(new HttpRequest("", "http://localhost/SendHandler.ashx", query), new HttpResponse(writer));
+            SendHandler handler = new SendHandler();
+            handler.BeginProcessRequest(context, ar => ((IHttpAsyncHandler)ar.AsyncState).EndProcessRequest(ar), handler);
+            return writer;
+        }
+
+        private static JObject Answer(StringWriter writer)
+        {
+            return JObject.Parse(writer.ToString());
+        }
+
+        [Fact]
+        public void SentTextReachesTheWaitingReceiver()
+        {
+            Member a = DataSource.Members[0];
+            Member b = DataSource.Members[1];
+            StringWriter waitA = Begin("senderId=" + a.Id);
+            StringWriter waitB = Begin("senderId=" + b.Id + "&receiverId=&content=");
+            Assert.Equal("", waitA.ToString());
+
+            StringWriter send = Begin("senderId=" + b.Id + "&receiverId=" + a.Id + "&content=" + HttpUtility.UrlEncode("你好"));
+
+            Assert.Equal("你好", (string)Answer(waitA)["Content"]);
+            Assert.Equal(b.Id, (Guid)Answer(waitA)["Sender"]["Id"]);
+            Assert.Equal("", (string)Answer(waitB)["Content"]);
+            Assert.Equal("", (string)Answer(send)["Content"]);
+        }
+    }
+}
