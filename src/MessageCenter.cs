@@ -43,6 +43,7 @@ namespace WebApplication1
         //接收异步请求并绑定修改用户登陆状态
         public static void Active(Guid id, MessageAsyncResult result)
         {
+            CheckOnlineMember(20);
             DataSource.Members.Find(m => m.Id == id).LastActiveTime = DateTime.Now;
             DataSource.Members.Find(m => m.Id == id).IsLogin = true;
             _members[id] = result;

@@ -39,5 +39,21 @@ namespace WebApplication1
             Assert.Equal("", (string)Answer(waitB)["Content"]);
             Assert.Equal("", (string)Answer(send)["Content"]);
         }
+
+        [Fact]
+        public void MemberInactiveFor20MinutesGoesOfflineAtTheNextWait()
+        {
+            Member x = DataSource.Members[0];
+            Member y = DataSource.Members[1];
+            Begin("senderId=" + x.Id);
+            x.LastActiveTime = DateTime.Now.AddMinutes(-21);
+
+            Begin("senderId=" + y.Id);
+
+            Assert.False(x.IsLogin);
+            Assert.DoesNotContain(x, MessageCenter.GetOnlineMember());
+            Assert.Contains(y, MessageCenter.GetOnlineMember());
+            Assert.Same(x, DataSource.GetNewUser());
+        }
     }
 }
