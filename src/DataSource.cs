@@ -24,12 +24,15 @@ namespace WebApplication1
 
         public static Member GetNewUser()
         {
-            foreach (Member m in _members)
+            lock (_members)
             {
-                if (!m.IsLogin)
+                foreach (Member m in _members)
                 {
-                    m.IsLogin = true;
-                    return m;
+                    if (!m.IsLogin)
+                    {
+                        m.IsLogin = true;
+                        return m;
+                    }
                 }
             }
             return null;

@@ -43,22 +43,33 @@ namespace WebApplication1
         //接收异步请求并绑定修改用户登陆状态
         public static void Active(Guid id, MessageAsyncResult result)
         {
-            CheckOnlineMember(20);
-            DataSource.Members.Find(m => m.Id == id).LastActiveTime = DateTime.Now;
-            DataSource.Members.Find(m => m.Id == id).IsLogin = true;
-            _members[id] = result;
+            lock (_object)
+            {
+                CheckOnlineMember(20);
+                DataSource.Members.Find(m => m.Id == id).LastActiveTime = DateTime.Now;
+                DataSource.Members.Find(m => m.Id == id).IsLogin = true;
+                _members[id] = result;
+            }
         }
 
         //发送消息并绑定修改用户登陆状态
         public static void SendMessage(Guid senderId, Guid receiverId, string message, MessageAsyncResult result)
         {
-            DataSource.Members.Find(m => m.Id == senderId).LastActiveTime = DateTime.Now;
-            DataSource.Members.Find(m => m.Id == senderId).IsLogin = true;
-            if (_members.Keys.Contains(receiverId))
+            lock (_object)
             {
-                _members[senderId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
+                DataSource.Members.Find(m => m.Id == senderId).LastActiveTime = DateTime.Now;
+                DataSource.Members.Find(m => m.Id == senderId).IsLogin = true;
+                if (_members.Keys.Contains(receiverId))
+                {
+                    _members[receiverId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), message);
+                    _members.Remove(receiverId);
+                    if (_members.Keys.Contains(senderId))
+                    {
+                        _members[senderId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
+                        _members.Remove(senderId);
+                    }
+                }
                 result.SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
-                _members[receiverId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), message);
             }
         }
     }

@@ -41,6 +41,28 @@ namespace WebApplication1
         }
 
         [Fact]
+        public void EverySendIsAnsweredAndEachWaitOnceWhoeverWaits()
+        {
+            Member a = DataSource.Members[0];
+            Member c = DataSource.Members[2];
+            Member d = DataSource.Members[3];
+            StringWriter waitA = Begin("senderId=" + a.Id);
+
+            StringWriter fromIdle = Begin("senderId=" + c.Id + "&receiverId=" + a.Id + "&content=hi");
+            StringWriter toIdle = Begin("senderId=" + c.Id + "&receiverId=" + d.Id + "&content=hi");
+            StringWriter again = Begin("senderId=" + c.Id + "&receiverId=" + a.Id + "&content=again");
+            StringWriter waitD = Begin("senderId=" + d.Id);
+            StringWriter toSelf = Begin("senderId=" + d.Id + "&receiverId=" + d.Id + "&content=me");
+
+            Assert.Equal("hi", (string)Answer(waitA)["Content"]);
+            Assert.Equal("me", (string)Answer(waitD)["Content"]);
+            foreach (StringWriter send in new[] { fromIdle, toIdle, again, toSelf })
+            {
+                Assert.Equal("", (string)Answer(send)["Content"]);
+            }
+        }
+
+        [Fact]
         public void MemberInactiveFor20MinutesGoesOfflineAtTheNextWait()
         {
             Member x = DataSource.Members[0];
