@@ -8,7 +8,7 @@ namespace WebApplication1
     public class MessageCenter
     {
         private static object _object = new object();
-        private static Dictionary<Guid, MessageAsyncResult> _members=new Dictionary<Guid, MessageAsyncResult>();
+        private static Dictionary<Guid, MessageAsyncResult> _asyncResults=new Dictionary<Guid, MessageAsyncResult>();
 
         private MessageCenter()
         {
@@ -25,7 +25,7 @@ namespace WebApplication1
             lock (_object)
             {
                 List<Guid> guidList = new List<Guid>();
-                foreach (Guid id in _members.Keys)
+                foreach (Guid id in _asyncResults.Keys)
                 {
                     if (DataSource.Members.Find(m => m.Id == id).LastActiveTime.AddMinutes(inActiveMinute) < DateTime.Now)
                     {
@@ -35,7 +35,7 @@ namespace WebApplication1
                 foreach (Guid id in guidList)
                 {
                     DataSource.Members.Find(m => m.Id == id).IsLogin = false;
-                    _members.Remove(id);
+                    _asyncResults.Remove(id);
                 }
             }
         }
@@ -48,7 +48,7 @@ namespace WebApplication1
                 CheckOnlineMember(20);
                 DataSource.Members.Find(m => m.Id == id).LastActiveTime = DateTime.Now;
                 DataSource.Members.Find(m => m.Id == id).IsLogin = true;
-                _members[id] = result;
+                _asyncResults[id] = result;
             }
         }
 
@@ -59,14 +59,14 @@ namespace WebApplication1
             {
                 DataSource.Members.Find(m => m.Id == senderId).LastActiveTime = DateTime.Now;
                 DataSource.Members.Find(m => m.Id == senderId).IsLogin = true;
-                if (_members.Keys.Contains(receiverId))
+                if (_asyncResults.Keys.Contains(receiverId))
                 {
-                    _members[receiverId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), message);
-                    _members.Remove(receiverId);
-                    if (_members.Keys.Contains(senderId))
+                    _asyncResults[receiverId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), message);
+                    _asyncResults.Remove(receiverId);
+                    if (_asyncResults.Keys.Contains(senderId))
                     {
-                        _members[senderId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
-                        _members.Remove(senderId);
+                        _asyncResults[senderId].SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
+                        _asyncResults.Remove(senderId);
                     }
                 }
                 result.SendMessage(DataSource.Members.Find(m => m.Id == senderId), string.Empty);
