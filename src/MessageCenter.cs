@@ -7,7 +7,7 @@ namespace WebApplication1
 {
     public class MessageCenter
     {
-        private static object _object = new object();
+        private static object _lockObject = new object();
         private static Dictionary<Guid, MessageAsyncResult> _asyncResults=new Dictionary<Guid, MessageAsyncResult>();
 
         private MessageCenter()
@@ -22,7 +22,7 @@ namespace WebApplication1
         //检查在线用户最后活跃时间 如果超时，改变IsLogin属性并从当前异步请求对象队列中移除
         private static void CheckOnlineMember(int inActiveMinute)
         {
-            lock (_object)
+            lock (_lockObject)
             {
                 List<Guid> guidList = new List<Guid>();
                 foreach (Guid id in _asyncResults.Keys)
@@ -43,7 +43,7 @@ namespace WebApplication1
         //接收异步请求并绑定修改用户登陆状态
         public static void Active(Guid id, MessageAsyncResult result)
         {
-            lock (_object)
+            lock (_lockObject)
             {
                 CheckOnlineMember(20);
                 DataSource.Members.Find(m => m.Id == id).LastActiveTime = DateTime.Now;
@@ -55,7 +55,7 @@ namespace WebApplication1
         //发送消息并绑定修改用户登陆状态
         public static void SendMessage(Guid senderId, Guid receiverId, string message, MessageAsyncResult result)
         {
-            lock (_object)
+            lock (_lockObject)
             {
                 DataSource.Members.Find(m => m.Id == senderId).LastActiveTime = DateTime.Now;
                 DataSource.Members.Find(m => m.Id == senderId).IsLogin = true;
